@@ -103,6 +103,8 @@ public class GUiManager : MonoBehaviour {
 
 	public GameObject growBuyBtn;
 
+	public AudioSource eatAudio;
+
     void Start()
     {
 		SetBoostersBtn();
@@ -255,7 +257,7 @@ public class GUiManager : MonoBehaviour {
 
     public void PlayEatAudio()
     {
-
+        eatAudio.Play();
     }
 
 	public void UseDoubleGrowBooster()

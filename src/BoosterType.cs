@@ -1,0 +1,6 @@
+public enum BoosterType
+{
+    grow2x,
+    ghost,
+    magnet
+}
