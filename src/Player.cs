@@ -165,7 +165,7 @@ public abstract class Player
 
     void SetBodySize()
     {
-        bodySize = 1f + bodyParts.Count / 500f;
+        bodySize = 1f + bodyParts.Count / 1000f;
         foreach (BodyPart part in bodyParts)
         {
             part.Scale = bodySize;
@@ -175,7 +175,7 @@ public abstract class Player
     /// <summary>Lays the body along the head's path, then moves the parts in the grid.</summary>
     public void RepositionBodyParts()
     {
-        currentPath.PlaceBodyParts(bodyParts, bodySize * 0.1f);
+        currentPath.PlaceBodyParts(bodyParts, bodySize * 0.08f);
         UpdateGrid();
     }
 
@@ -200,7 +200,7 @@ public abstract class Player
 
     /// <summary>
     /// Ends the snake once. cause tells who ended it (0 a hit in CollisionSystem, 1 the debug key);
-    /// with leaveRemains every body part is left on the map as eatable remains.
+    /// with leaveRemains every fifth body part is left on the map as eatable remains.
     /// </summary>
     public void Loose(int cause, bool leaveRemains)
     {
@@ -211,12 +211,12 @@ public abstract class Player
         head.Transform.gameObject.SetActive(false);
         if (!leaveRemains)
             return;
-        foreach (BodyPart part in bodyParts)
+        for (int i = 0; i < bodyParts.Count; i += 5)
         {
             GameObj remains = new GameObj
             {
-                Transform = poolManager.instance.SpawnEjectedMass(part.Position).transform,
-                Position = part.Position,
+                Transform = poolManager.instance.SpawnEjectedMass(bodyParts[i].Position).transform,
+                Position = bodyParts[i].Position,
                 Scale = 0.5f,
             };
             GameManager.instance.allDeadParts.Add(remains);
