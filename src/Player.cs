@@ -97,7 +97,7 @@ public abstract class Player
         {
             nextMassDrop = 0.1f;
             BodyPart tail = bodyParts[bodyParts.Count - 1];
-            bodyParts.Remove(tail);
+            bodyParts.RemoveAt(bodyParts.Count - 1);
             score--;
             SetBodySize();
             CollisionSystem.instance.AddEateableToMap(tail.Position, EatableType.deadEatable);
