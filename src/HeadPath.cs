@@ -25,9 +25,12 @@ public class HeadPath
         for (int i = 1; i < parts.Count; i++)
         {
             float target = i * spacing;
-            while (k + 1 < points.Count && walked + (points[k + 1] - points[k]).magnitude < target)
+            while (k + 1 < points.Count)
             {
-                walked += (points[k + 1] - points[k]).magnitude;
+                float length = (points[k + 1] - points[k]).magnitude;
+                if (walked + length >= target)
+                    break;
+                walked += length;
                 k++;
             }
             if (k + 1 < points.Count)
