@@ -95,7 +95,7 @@ public class BoosterManager : MonoBehaviour
         if (flag == true)
             return;
 
-        GameObject newBooster = new GameObject();
+        GameObject newBooster = null;
         switch (type)
         {
             case BoosterType.grow2x:

@@ -205,8 +205,8 @@ public class CollisionSystem : MonoBehaviour
         {
             Player p = players[i];
             // Ghost players only skip their own checks as movers; their bodies stay in the grid
-            // for others to hit.
-            if (p.isUsingGhostBooster)
+            // for others to hit. Players killed earlier in this pass are skipped too.
+            if (p.isUsingGhostBooster || p.isDead)
                 continue;
 
             // kafa duvara carparsa kaybet
@@ -281,6 +281,9 @@ public class CollisionSystem : MonoBehaviour
         for (int i = 0; i < players.Count; i++)
         {
             Player player = players[i];
+            // olu ise atla
+            if (player.isDead)
+                continue;
             Vector2 pos = player.head.Position;
             // Searches a 3x3 cell block around the head, or 7x7 with a magnet.
             int minX = Mathf.Clamp((int)pos.x - (player.isUsingMagnet ? 3 : 1), 0, resolution - 1);

@@ -274,6 +274,7 @@ public class GUiManager : MonoBehaviour {
 		}
 		GameManager.instance.myPlayer.UseDoubleGrowBooster();
 		Items.doubleGrowBoosterYouHave--;
+		SetBoostersBtn();
 	}
 
 	public void UseGhostBooster()
@@ -288,6 +289,7 @@ public class GUiManager : MonoBehaviour {
 		}
 		GameManager.instance.myPlayer.UseGhostBooster();
 		Items.ghostBoosterYouHave--;
+		SetBoostersBtn();
 	}
 
 	public void BuyDoubleGrowBooster()

@@ -153,8 +153,8 @@ public class GameManager : MonoBehaviour
 				if (player.IsPlayer())
 				{
 					// Removing shifts the list, so i is stepped back to avoid skipping the next
-					// entry. ReStartEnemy removes and re-appends in one step, so the count stays
-					// the same.
+					// entry. ReStartEnemy removes and re-appends the rival at the end, which
+					// shifts the list the same way.
 					allPlayers.Remove(myPlayer);
 					i--;
 					StartCoroutine("GameOver");
@@ -162,6 +162,7 @@ public class GameManager : MonoBehaviour
 				else
 				{
 					ReStartEnemy(player);
+					i--;
 				}
             }
         }

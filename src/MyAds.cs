@@ -27,6 +27,12 @@ public class MyADS : MonoBehaviour
         {
             WWW www = new WWW(wwwIcon[i]);
             yield return www;
+            // A failed download leaves the slot's image as it was.
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                www.Dispose();
+                continue;
+            }
             // Slot 4 is cut as a 1024x500 banner and every other slot as a 100x100 icon; the pivot
             // sits 10% in from the lower-left corner.
             if (i!=4)
@@ -39,6 +45,7 @@ public class MyADS : MonoBehaviour
                 Sprite webicon = Sprite.Create(www.texture, new Rect(0, 0, 1024, 500), new Vector2(0.1f, 0.1f));
                 sprite[i].sprite = webicon;
             }
+            www.Dispose();
          
         }
     }

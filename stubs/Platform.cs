@@ -79,21 +79,35 @@ namespace UnityEngine
     }
 
     /// <summary>Loads at once, so a coroutine that yields on it goes on at the next frame.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public readonly byte[] bytes;
+        /// <summary>Null when the download succeeded; a failed download sets it instead of throwing.</summary>
+        public readonly string error;
 
         public WWW(string url)
         {
-            if (url.StartsWith("http"))
+            try
             {
-                using (HttpClient client = new HttpClient())
-                    bytes = client.GetByteArrayAsync(url).Result;
+                if (url.StartsWith("http"))
+                {
+                    using (HttpClient client = new HttpClient())
+                        bytes = client.GetByteArrayAsync(url).Result;
+                }
+                else
+                {
+                    bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
+                }
             }
-            else
+            catch (Exception e)
             {
-                bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
+                error = e.Message;
             }
+        }
+
+        /// <summary>Nothing native is held here; the bytes go with the object.</summary>
+        public void Dispose()
+        {
         }
 
         /// <summary>The size comes from the PNG header; no pixels are decoded, as none are drawn.</summary>

@@ -78,11 +78,11 @@ public class RuleTests : SceneTest
         Build();
         CollisionSystem.instance.map = EmptyGrid().map;
         Game.allPlayers.Clear();
-        Player mover = Snake(new PlayerControl(), new Vector2(50, 50), moverLength, new Vector3(1, 0));
-        Player other = Snake(new EnemyControl(), new Vector2(50.5f, 50), otherLength, new Vector3(-1, 0));
+        Player mover = Snake(new PlayerControl(), new Vector2(50.3f, 50), moverLength, new Vector3(1, 0));
+        Player other = Snake(new EnemyControl(), new Vector2(51.2f, 50), otherLength, new Vector3(-1, 0));
         if (hitsBody)
             other.head.Position = new Vector3(60, 60);
-        CollisionSystem.instance.CheckPlayerCollisions(new List<Player> { mover });
+        CollisionSystem.instance.CheckPlayerCollisions(new List<Player> { mover, other });
         Assert.Equal(moverDies, mover.isDead);
         Assert.Equal(otherDies, other.isDead);
         XpManager.instance.CalculateXPtoAdd();
@@ -160,6 +160,8 @@ public class RuleTests : SceneTest
         Me.Loose(0);
         Me.Loose(0);
         Assert.Equal(remains + 18, Game.allDeadParts.Count);
+        CollisionSystem.instance.PlayersToStaticCollision(new List<Player> { Me });
+        Assert.Equal(6, Me.score);
         Assert.All(Game.allDeadParts.Skip(remains), part => Assert.Contains(CollisionSystem.instance.map[(int)part.Position.y * 100 + (int)part.Position.x], c => c.go == part.Transform.gameObject));
     }
 }
