@@ -73,7 +73,7 @@ public class BoosterManager : MonoBehaviour
                     flag = true;
 
                     // pos ayarla
-                    Vector2 pos = new Vector2(Mathf.Clamp((int)Random.Range(1, 100), 1, 99), Mathf.Clamp((int)Random.Range(1, 100), 1, 99));
+                    Vector2 pos = new Vector2(Mathf.Clamp(Random.Range(1, 100), 1, 99), Mathf.Clamp(Random.Range(1, 100), 1, 99));
                     // The int Random.Range(1, 100) already yields 1..99, so the clamp only
                     // restates that range and boosters land on whole cells.
                     passiveBoosters[i].Position = pos;
@@ -113,7 +113,7 @@ public class BoosterManager : MonoBehaviour
         // Scale feeds the pickup radius: 1.5 / 2 = 0.75, plus half the player's bodySize.
         newB.Scale = 1.5f;
         newB.Transform = newBooster.transform;
-        Vector2 position = new Vector2(Mathf.Clamp((int)Random.Range(1, 100), 1, 99), Mathf.Clamp((int)Random.Range(1, 100), 1, 99));
+        Vector2 position = new Vector2(Mathf.Clamp(Random.Range(1, 100), 1, 99), Mathf.Clamp(Random.Range(1, 100), 1, 99));
         newB.Position = position;
         newB.isLive = true;
 

@@ -120,7 +120,7 @@ public class CollisionSystem : MonoBehaviour
                 GameObject obj = gob == null ? poolManager.instance.SpawnEjectedMass(pos) : gob;
                 obj.transform.position = pos;
                 ColInfo colInfo = new ColInfo(0.5f, obj, EatableType.deadEatable, pos);
-                map[(int)(int)pos.y * resolution + (int)pos.x].Add(colInfo);
+                map[(int)pos.y * resolution + (int)pos.x].Add(colInfo);
             }
         }
     }
@@ -470,7 +470,7 @@ public class CollisionSystem : MonoBehaviour
         {
             pos += direction;
             int id = BorderOrPlayerCheck((Mathf.RoundToInt(pos.x)), (Mathf.RoundToInt(pos.y)), player.playerID);
-            b = !(id == -1) ? true : false;
+            b = id != -1;
 
             i++;
 
@@ -534,13 +534,10 @@ public class CollisionSystem : MonoBehaviour
     /// </summary>
     public void GetNearObjects(Vector2 position, List<ColInfo> bullets, int range = 5)
     {
-        float i = position.x;
-        float j = position.y;
-
-        int minX = Mathf.Clamp((int)i - range, 0, resolution - 1);
-        int maxX = Mathf.Clamp((int)i + range, 0, resolution - 1);
-        int minY = Mathf.Clamp((int)j - range, 0, resolution - 1);
-        int maxY = Mathf.Clamp((int)j + range, 0, resolution - 1);
+        int minX = Mathf.Clamp((int)position.x - range, 0, resolution - 1);
+        int maxX = Mathf.Clamp((int)position.x + range, 0, resolution - 1);
+        int minY = Mathf.Clamp((int)position.y - range, 0, resolution - 1);
+        int maxY = Mathf.Clamp((int)position.y + range, 0, resolution - 1);
 
 
         for (int k = minX; k <= maxX; k++)

@@ -120,7 +120,7 @@ public class EnemyControl : Player
 			whichDirection = Vector3.zero;
 			foreach (ColInfo colInfo in nearObjects)
 			{
-				var toVector2 = new Vector2(colInfo.Position.x, colInfo.Position.y) - (Vector2)head.Position;
+				var toVector2 = colInfo.Position - (Vector2)head.Position;
 				var angle = Mathf.Abs(Vector3.Angle(toVector2, this.direction));
 				float distance = toVector2.magnitude;
 				if (colInfo.eateabType == EatableType.deadEatable && (distance < currentMinDist && angle < currentMinAngle))
@@ -140,7 +140,7 @@ public class EnemyControl : Player
 				float distance = toVector2.magnitude;
 				if (distance < 10f && angle < currentMinAngle)
 				{
-					currentColInfo = new ColInfo(1f, (GameObject)null, EatableType.deadEatable, (Vector2)booster.Position);
+					currentColInfo = new ColInfo(1f, null, EatableType.deadEatable, booster.Position);
 					currentMinAngle = angle;
 				}
 			}
@@ -227,7 +227,7 @@ public class EnemyControl : Player
 		whichDirection = Vector3.zero;
 		foreach (ColInfo current in nearObjects)
 		{
-			var toVector2 = new Vector2(current.Position.x, current.Position.y) - (Vector2)head.Position;
+			var toVector2 = current.Position - (Vector2)head.Position;
 			var angle = Mathf.Abs(Vector3.Angle(toVector2, this.direction));
 			float sqrMag = toVector2.magnitude;
 			if (angle < 45f && sqrMag < minSqrMagForward)

@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour
         // GetUniquePosition spaces it from every rival.
         myPlayer = new PlayerControl();
         Vector2 uniquePosition = GetUniquePosition();
-        GameObject player = Instantiate(aiPrefab, uniquePosition, Quaternion.identity) as GameObject;
+        GameObject player = Instantiate(aiPrefab, uniquePosition, Quaternion.identity);
         BodyPart head = new BodyPart
         {
             Sprite = player.GetComponent<SpriteRenderer>(),
@@ -182,7 +182,7 @@ public class GameManager : MonoBehaviour
     {
         Player enemy = new EnemyControl();
         Vector2 uniquePosition = GetUniquePosition();
-        GameObject player = Instantiate(aiPrefab, uniquePosition, Quaternion.identity) as GameObject;
+        GameObject player = Instantiate(aiPrefab, uniquePosition, Quaternion.identity);
         enemy.head = new BodyPart
         {
             Sprite = player.GetComponent<SpriteRenderer>(),
