@@ -62,7 +62,7 @@ public class BoosterManager : MonoBehaviour
     {
         // passiflerden birini aktif yap, delete etme
 
-        bool flag = false;
+        bool foundPassive = false;
         if (passiveBoosters.Count > 0)
         {
             for (int i = 0; i < passiveBoosters.Count; i++)
@@ -70,7 +70,7 @@ public class BoosterManager : MonoBehaviour
                 if (passiveBoosters[i].boosterType == type)
                 {
                     // doğru type bulundu
-                    flag = true;
+                    foundPassive = true;
 
                     // pos ayarla
                     Vector2 pos = new Vector2(Mathf.Clamp(Random.Range(1, 100), 1, 99), Mathf.Clamp(Random.Range(1, 100), 1, 99));
@@ -92,7 +92,7 @@ public class BoosterManager : MonoBehaviour
         }
 
         // pasif yoksa yeni yarat
-        if (flag == true)
+        if (foundPassive == true)
             return;
 
         GameObject newBooster = null;

@@ -300,14 +300,14 @@ public class CollisionSystem : MonoBehaviour
                     {
                         if (colInfos[l].isStatic)
                         {
-                            float i1 = colInfos[l].go.transform.position.x - pos.x;
-                            float j1 = colInfos[l].go.transform.position.y - pos.y;
+                            float dx = colInfos[l].go.transform.position.x - pos.x;
+                            float dy = colInfos[l].go.transform.position.y - pos.y;
                             float checkRange = (colInfos[l].size / 2 + player.head.Scale / 2);
                             // Squared range times 2, or 6 with a magnet. Size 0.5 and head scale 1
                             // give 0.75² * 2 = 1.125, a reach of about 1.06 units.
                             checkRange = checkRange * checkRange * (player.isUsingMagnet ? 6 : 2);
 
-                            if (i1 * i1 + j1 * j1 < checkRange)
+                            if (dx * dx + dy * dy < checkRange)
                             {
                                 if (player.IsPlayer() == true)
                                     XpManager.instance.AddEatableMass();
@@ -374,14 +374,14 @@ public class CollisionSystem : MonoBehaviour
                 if (booster.isLive == false)
                     continue;
 
-                float i1 = booster.Position.x - player.head.Position.x;
-                float j1 = booster.Position.y - player.head.Position.y;
+                float dx = booster.Position.x - player.head.Position.x;
+                float dy = booster.Position.y - player.head.Position.y;
 
                 // The radius uses bodySize rather than head scale, so larger snakes collect from
                 // farther. Booster scale 1.5 and bodySize 2 give 0.75 + 1 = 1.75.
                 float checkRange = booster.Scale / 2 + player.bodySize / 2;
 
-                if (i1 * i1 + j1 * j1 < checkRange * checkRange)
+                if (dx * dx + dy * dy < checkRange * checkRange)
                 {
                     switch (booster.boosterType)
                     {
@@ -422,17 +422,17 @@ public class CollisionSystem : MonoBehaviour
     public int RayCast(Vector2 start, Vector2 direction, int maxDistance, Player player)
     {
         int i = -1;
-        bool b = false;
+        bool stop = false;
         direction = direction.normalized;
         Vector2 pos = start;
-        while (b == false)
+        while (stop == false)
         {
             pos += direction;
-            b = BorderCheck((Mathf.RoundToInt(pos.x)), (Mathf.RoundToInt(pos.y)), player.playerID);
+            stop = BorderCheck((Mathf.RoundToInt(pos.x)), (Mathf.RoundToInt(pos.y)), player.playerID);
             i++;
             if ((pos - start).sqrMagnitude > (maxDistance * maxDistance))
             {
-                b = true;
+                stop = true;
             }
         }
         return i;
@@ -457,7 +457,7 @@ public class CollisionSystem : MonoBehaviour
     public ColResult RayCastForPlayers(Vector2 start, Vector2 direction, int maxDistance, Player player)
     {
         int i = -1;
-        bool b = false;
+        bool stop = false;
 
         direction = direction.normalized / 2;
 
@@ -466,11 +466,11 @@ public class CollisionSystem : MonoBehaviour
         colResult.distance = maxDistance;
         colResult.playerID = -1;
 
-        while (b == false)
+        while (stop == false)
         {
             pos += direction;
             int id = BorderOrPlayerCheck((Mathf.RoundToInt(pos.x)), (Mathf.RoundToInt(pos.y)), player.playerID);
-            b = id != -1;
+            stop = id != -1;
 
             i++;
 
@@ -484,7 +484,7 @@ public class CollisionSystem : MonoBehaviour
 
             if ((pos - start).sqrMagnitude > (maxDistance * maxDistance))
             {
-                b = true;
+                stop = true;
             }
         }
         return colResult;
@@ -530,9 +530,9 @@ public class CollisionSystem : MonoBehaviour
     
     /// <summary>
     /// Appends static entries from a (2 * range + 1)² cell block clipped at the edges, which is
-    /// 11x11 for range 5. bullets is not cleared first.
+    /// 11x11 for range 5. nearObjects is not cleared first.
     /// </summary>
-    public void GetNearObjects(Vector2 position, List<ColInfo> bullets, int range = 5)
+    public void GetNearObjects(Vector2 position, List<ColInfo> nearObjects, int range = 5)
     {
         int minX = Mathf.Clamp((int)position.x - range, 0, resolution - 1);
         int maxX = Mathf.Clamp((int)position.x + range, 0, resolution - 1);
@@ -549,7 +549,7 @@ public class CollisionSystem : MonoBehaviour
                 {
                     if (!colInfos[m].isStatic)
                         continue;
-                    bullets.Add(colInfos[m]);
+                    nearObjects.Add(colInfos[m]);
                 }
             }
         }

@@ -93,9 +93,9 @@ public class EnemyControl : Player
 		// short side of the circle.
 		if (ForwardAngle != mod(TargetForward, 360f))
 		{
-			float f = Mathf.DeltaAngle(ForwardAngle, TargetForward);
-			float num = Mathf.Min(Mathf.Abs(f), TurnRate * Time.deltaTime) * Mathf.Sign(f);
-			ForwardAngle += num;
+			float delta = Mathf.DeltaAngle(ForwardAngle, TargetForward);
+			float step = Mathf.Min(Mathf.Abs(delta), TurnRate * Time.deltaTime) * Mathf.Sign(delta);
+			ForwardAngle += step;
 			ForwardAngle = mod(ForwardAngle, 360f);
 		}
 	}
@@ -215,10 +215,9 @@ public class EnemyControl : Player
 		}
 		nearObjects.Clear();
 		CollisionSystem.instance.GetNearObjects(head.Position, nearObjects, 15);
-		// Despite the names these hold plain distances (magnitude), not squared ones; 10000 is a
-		// sentinel larger than any distance within scan radius 15.
-		float minSqrMagForward = 10000f;
-		float minSqrMagAll = 10000f;
+		// 10000 is a sentinel larger than any distance within scan radius 15.
+		float minDistForward = 10000f;
+		float minDistAll = 10000f;
 		ColInfo closestForward = null;
 		ColInfo closestAll = null;
 		float currentDeadEatableMinDist = 10000f;
@@ -229,21 +228,21 @@ public class EnemyControl : Player
 		{
 			var toVector2 = current.Position - (Vector2)head.Position;
 			var angle = Mathf.Abs(Vector3.Angle(toVector2, this.direction));
-			float sqrMag = toVector2.magnitude;
-			if (angle < 45f && sqrMag < minSqrMagForward)
+			float distance = toVector2.magnitude;
+			if (angle < 45f && distance < minDistForward)
 			{
-				minSqrMagForward = sqrMag;
+				minDistForward = distance;
 				closestForward = current;
 			}
-			if (sqrMag < minSqrMagAll)
+			if (distance < minDistAll)
 			{
-				minSqrMagAll = sqrMag;
+				minDistAll = distance;
 				closestAll = current;
 			}
-			if (current.eateabType == EatableType.deadEatable && (sqrMag < currentDeadEatableMinDist && angle < currentDeadEatableMinAngle))
+			if (current.eateabType == EatableType.deadEatable && (distance < currentDeadEatableMinDist && angle < currentDeadEatableMinAngle))
 			{
 				closestDeadEatable = current;
-				currentDeadEatableMinDist = sqrMag;
+				currentDeadEatableMinDist = distance;
 				currentDeadEatableMinAngle = angle;
 			}
 		}
@@ -285,18 +284,18 @@ public class EnemyControl : Player
 	private void EscapeCheck()
 	{
 		int distto = 15;
-		int closestForwardAngle = CollisionSystem.instance.RayCast(head.Position, direction, distto, this);
-		int closestSideViewAngle = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(-sideViewAngle, Vector3.forward) * direction, distto, this);
-		int closestSide2ViewAngle = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(sideViewAngle, Vector3.forward) * direction, distto, this);
-		if (closestForwardAngle < distto - 5)
+		int forwardDistance = CollisionSystem.instance.RayCast(head.Position, direction, distto, this);
+		int sideDistance = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(-sideViewAngle, Vector3.forward) * direction, distto, this);
+		int side2Distance = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(sideViewAngle, Vector3.forward) * direction, distto, this);
+		if (forwardDistance < distto - 5)
 		{
-			if (closestSideViewAngle > closestSide2ViewAngle)
+			if (sideDistance > side2Distance)
 			{
-				whichDirection = Quaternion.AngleAxis(-(90 - closestSide2ViewAngle), Vector3.forward) * direction;
+				whichDirection = Quaternion.AngleAxis(-(90 - side2Distance), Vector3.forward) * direction;
 			}
-			else if (closestSideViewAngle < closestSide2ViewAngle)
+			else if (sideDistance < side2Distance)
 			{
-				whichDirection = Quaternion.AngleAxis(90 - closestSideViewAngle, Vector3.forward) * direction;
+				whichDirection = Quaternion.AngleAxis(90 - sideDistance, Vector3.forward) * direction;
 			}
 			else
 			{
@@ -306,17 +305,17 @@ public class EnemyControl : Player
 		else
 		{
 			distto -= 5;
-			closestSideViewAngle = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(-sideViewAngle, Vector3.forward) * direction, distto, this);
-			closestSide2ViewAngle = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(sideViewAngle, Vector3.forward) * direction, distto, this);
-			if (closestSideViewAngle < (distto - 5) || closestSide2ViewAngle < (distto - 5))
+			sideDistance = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(-sideViewAngle, Vector3.forward) * direction, distto, this);
+			side2Distance = CollisionSystem.instance.RayCast(head.Position, Quaternion.AngleAxis(sideViewAngle, Vector3.forward) * direction, distto, this);
+			if (sideDistance < (distto - 5) || side2Distance < (distto - 5))
 			{
-				if (closestSideViewAngle > closestSide2ViewAngle)
+				if (sideDistance > side2Distance)
 				{
-					whichDirection = Quaternion.AngleAxis(-(50 - closestSide2ViewAngle), Vector3.forward) * direction;
+					whichDirection = Quaternion.AngleAxis(-(50 - side2Distance), Vector3.forward) * direction;
 				}
-				else if (closestSideViewAngle < closestSide2ViewAngle)
+				else if (sideDistance < side2Distance)
 				{
-					whichDirection = Quaternion.AngleAxis(50 - closestSideViewAngle, Vector3.forward) * direction;
+					whichDirection = Quaternion.AngleAxis(50 - sideDistance, Vector3.forward) * direction;
 				}
 			}
 		}
