@@ -92,8 +92,8 @@ public class CollisionSystem : MonoBehaviour
 
     void SpawnRandomEatable(GameObject go = null)
     {
-        // The int Random.Range(1, 99) yields 1..98, so food never starts on a border cell.
-        Vector3 position = new Vector3(Random.Range(1, 99), Random.Range(1, 99));
+        // The int Random.Range(1, resolution - 1) yields 1..98, so food never starts on a border cell.
+        Vector3 position = new Vector3(Random.Range(1, resolution - 1), Random.Range(1, resolution - 1));
         AddEateableToMap(position, EatableType.randomEatable, go);
     }
 
@@ -114,7 +114,7 @@ public class CollisionSystem : MonoBehaviour
             if (type == EatableType.deadEatable)
             {
                 // bu durumda bu o ölü bi MASS'mış
-                pos = new Vector2(Mathf.Clamp(pos.x, 0, 99), Mathf.Clamp(pos.y, 0, 99));
+                pos = new Vector2(Mathf.Clamp(pos.x, 0, resolution - 1), Mathf.Clamp(pos.y, 0, resolution - 1));
                 // Clamped to 0..99 before indexing, so mass at or beyond the edge still maps to a
                 // valid cell.
                 GameObject obj = gob == null ? poolManager.instance.SpawnEjectedMass(pos) : gob;
