@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// On-screen fire control. In press-only mode (isJusrPress) the knob is hidden and press/release
 /// start and stop fire directly; otherwise the knob tracks the drag.
 /// </summary>
-public class FireJoystick : MonoBehaviour, IPointerUpHandler, IEventSystemHandler, IDragHandler, IPointerDownHandler
+public class FireJoystick : MonoBehaviour, IPointerUpHandler, IDragHandler, IPointerDownHandler
 {
     public int movementRange;
 

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// On-screen move control: a press or a drag points the static direction from the base to the
 /// touch, and the player's snake turns toward it. Releasing keeps the last direction.
 /// </summary>
-public class MoveJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IEventSystemHandler
+public class MoveJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler
 {
     public RectTransform buttonBack;
 
