@@ -92,7 +92,8 @@ public class CollisionSystem : MonoBehaviour
 
     void SpawnRandomEatable(GameObject go = null)
     {
-        // The int Random.Range(1, resolution - 1) yields 1..98, so food never starts on a border cell.
+        // The int Random.Range(1, resolution - 1) yields 1..98, so food never starts on a border
+        // cell.
         Vector3 position = new Vector3(Random.Range(1, resolution - 1), Random.Range(1, resolution - 1));
         AddEateableToMap(position, EatableType.randomEatable, go);
     }
